@@ -8,6 +8,7 @@
 namespace FNEActivationDlg
 {
 	using System;
+	using System.IO;
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
@@ -93,8 +94,14 @@ namespace FNEActivationDlg
 		/// </summary>
 		private static int FNE_ActivationCodeLength = 19;
 
+		private const string ActivationLogFileName = "Activation.log";
+
+		private const string RequestFileName = "ActivationRequest.txt";
+
 		public Dialog()
 		{
+			this.InitializeComponent();
+			base.Load += new EventHandler(this.Dialog_Load);
 		}
 
 		private void DestroyComponents()
@@ -370,6 +377,106 @@ namespace FNEActivationDlg
 			// Runs before base.OnLoad, so Load handlers already see the final title.
 			this.Text = text.Replace(oldValue, newValue);
 			base.OnLoad(e);
+		}
+
+		private unsafe void Dialog_Load(object sender, EventArgs e)
+		{
+			// Fields the caller left empty come from the cache. They are read from a copy, since
+			// each box's TextChanged copies every box back into *m_uinfo.
+			Module1.ReadCachedLicense(this.m_uinfo);
+			UserInfo uinfo = *this.m_uinfo;
+			this.textBoxName.Text = Module1.GetString(uinfo.Name);
+			this.textBoxCompany.Text = Module1.GetString(uinfo.Organization);
+			this.textBoxEmail.Text = Module1.GetString(uinfo.Email);
+			this.textBoxActivationCode.Text = Module1.GetString(uinfo.ActivationCode);
+			this.labelFeatureName = Module1.GetString(this.m_pinfo->FeatureName);
+			this.m_SKUName = Module1.GetString(this.m_pinfo->SKUName);
+			this.labelFeature.Text = this.labelFeatureName;
+			this.textBoxHostId.Text = NetworkYelling.Receive.GetMyMachineID().ToString();
+			this.OnAnyUpdate();
+		}
+
+		/// <summary>
+		/// Copies the boxes into *m_uinfo. Activate and Deactivate are enabled only when name and
+		/// e-mail are filled and the activation code has its full length.
+		/// </summary>
+		private unsafe void OnAnyUpdate()
+		{
+			Module1.SetString(this.m_uinfo->Name, this.textBoxName.Text);
+			Module1.SetString(this.m_uinfo->Organization, this.textBoxCompany.Text);
+			Module1.SetString(this.m_uinfo->Email, this.textBoxEmail.Text);
+			Module1.SetString(this.m_uinfo->ActivationCode, this.textBoxActivationCode.Text);
+			bool complete = this.textBoxName.Text.Length > 0 && this.textBoxEmail.Text.Length > 0 && this.textBoxActivationCode.Text.Length == FNE_ActivationCodeLength;
+			this.buttonActivate.Enabled = complete;
+			this.buttonDeactivate.Enabled = complete;
+		}
+
+		private void buttonActivate_Click(object sender, EventArgs e)
+		{
+			this.RequestLicense(true);
+		}
+
+		private void buttonDeactivate_Click(object sender, EventArgs e)
+		{
+			this.RequestLicense(false);
+		}
+
+		/// <summary>
+		/// Upload mode writes a request file for the user to upload. Online mode sends the request
+		/// to the licence server and logs its answer; a refusal is shown and the dialog stays open.
+		/// </summary>
+		private unsafe void RequestLicense(bool activate)
+		{
+			this.OnAnyUpdate();
+			string kind = activate ? "activate" : "deactivate";
+			if (this.radioButtonUpload.Checked)
+			{
+				string path = Module1.DataFile(RequestFileName);
+				File.WriteAllLines(path, new string[]
+				{
+					"Request=" + kind,
+					"Name=" + this.textBoxName.Text,
+					"Organization=" + this.textBoxCompany.Text,
+					"Email=" + this.textBoxEmail.Text,
+					"ActivationCode=" + this.textBoxActivationCode.Text,
+					"HostID=" + this.textBoxHostId.Text,
+					"Feature=" + this.labelFeatureName,
+					"Version=" + GlobalConstants.FileVersionForDisplay
+				});
+				MessageBox.Show(this, "Your request to " + kind + " was saved to:\n" + path + "\nUpload this file to complete it.", this.Text);
+				return;
+			}
+			LicenseServer.Response response = LicenseServer.Client.Send(kind, this.textBoxActivationCode.Text, this.textBoxHostId.Text, this.labelFeatureName, this.textBoxName.Text, this.textBoxCompany.Text, this.textBoxEmail.Text);
+			string outcome = response.Accepted ? "succeeded" : "refused: " + response.Reason;
+			File.AppendAllText(Module1.DataFile(ActivationLogFileName), DateTime.Now.ToString("s") + " " + kind + " " + this.labelFeatureName + " " + outcome + Environment.NewLine);
+			if (!response.Accepted)
+			{
+				this.m_return = ActivationReturnValue.Failed;
+				MessageBox.Show(this, response.Reason, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
+			this.m_return = activate ? ActivationReturnValue.Activated : ActivationReturnValue.Deactivated;
+			this.m_activatedFeature = this.labelFeatureName;
+			this.m_actcode = this.textBoxActivationCode.Text;
+			this.m_numActivatedLicenses = response.NumLicenses;
+			this.m_numActivatedFeatures = response.NumFeatures;
+			Module1.SaveCachedLicense(this.m_uinfo, activate ? DateTimeOffset.UtcNow.ToUnixTimeSeconds() : 0L);
+			this.DialogResult = DialogResult.OK;
+		}
+
+		private void buttonHelp_Click(object sender, EventArgs e)
+		{
+			Module1.ShowWebPage(this.linkLabelPE.Text + "activation", true);
+		}
+
+		private void buttonLicenseDetails_Click(object sender, EventArgs e)
+		{
+			MessageBox.Show(this, "Feature: " + this.labelFeatureName + "\nSKU: " + this.m_SKUName + "\nVersion: " + GlobalConstants.FileVersionForDisplay + "\n" + GlobalConstants.OfficeCopyright + "\nHost ID: " + this.textBoxHostId.Text + "\nActivated licenses: " + this.m_numActivatedLicenses + "\nActivated features: " + this.m_numActivatedFeatures, "License Details");
+		}
+
+		private void buttonLog_Click(object sender, EventArgs e)
+		{
+			Module1.ShowWebPage(Module1.DataFile(ActivationLogFileName), false);
 		}
 
 		private void textBoxName_TextChanged(object sender, EventArgs e)

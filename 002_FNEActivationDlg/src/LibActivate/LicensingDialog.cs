@@ -74,6 +74,37 @@ namespace LibActivate
       }
     }
 
+    private unsafe void ConnectLicenseSystemChanged()
+    {
+      // The slot reaches the dialog through the GCHandle, as a native slot would.
+      this.gcHandle = GCHandle.Alloc(this);
+      System.IntPtr self = GCHandle.ToIntPtr(this.gcHandle);
+      this.licenseSystemChangeConnection = (boost.signals2.scoped_connection*)Marshal.AllocHGlobal(sizeof(boost.signals2.scoped_connection));
+      *this.licenseSystemChangeConnection = LicenseSystem.Changed.connect(() => ((LicensingDialog)GCHandle.FromIntPtr(self).Target).HandleLicenseSystemChanged());
+    }
+
+    private void InitializeRadioButtons()
+    {
+      this.radioButtonSignInToSignals.Checked = LicenseSystem.Choice == LicensingChoice.SignalsAccount;
+      this.radioButtonUseActivationCode.Checked = LicenseSystem.Choice == LicensingChoice.ActivationCode;
+      this.radioButtonFreeTrials.Checked = LicenseSystem.Choice == LicensingChoice.FreeTrial;
+    }
+
+    // Releases what the constructor took; Dispose may run it more than once.
+    private unsafe void lpg()
+    {
+      if (this.licenseSystemChangeConnection != null)
+      {
+        this.licenseSystemChangeConnection->disconnect();
+        Marshal.FreeHGlobal((System.IntPtr)this.licenseSystemChangeConnection);
+        this.licenseSystemChangeConnection = null;
+      }
+      if (this.gcHandle.IsAllocated)
+        this.gcHandle.Free();
+      if (this.components != null)
+        this.components.Dispose();
+    }
+
   #region Windows Form Designer generated code
     /// <summary> 
     /// Required method for Designer support - do not modify 
@@ -216,6 +247,18 @@ namespace LibActivate
       this.buttonContinue.Enabled = (this.radioButtonUseActivationCode.Checked || this.radioButtonSignInToSignals.Checked || this.radioButtonFreeTrials.Checked);
       // Keeps the form reachable until the Enabled assignment has finished.
       System.GC.KeepAlive(this);
+    }
+
+    private void buttonContinue_Click(object sender, System.EventArgs e)
+    {
+      // Setting the choice fires the license system's change signal, which closes every open
+      // licensing dialog with OK, this one included.
+      if (this.radioButtonSignInToSignals.Checked)
+        LicenseSystem.Choice = LicensingChoice.SignalsAccount;
+      else if (this.radioButtonUseActivationCode.Checked)
+        LicenseSystem.Choice = LicensingChoice.ActivationCode;
+      else if (this.radioButtonFreeTrials.Checked)
+        LicenseSystem.Choice = LicensingChoice.FreeTrial;
     }
 
     private void HandleLicenseSystemChanged()

@@ -97,8 +97,27 @@ namespace NetworkYelling
         public bool Failed;
         public static System.Timers.Timer m_timerYell;
 
+        /// <summary>
+        /// Sends once at once and then on m_timerYell. The caller sets m_serialnumber, and
+        /// m_ipAddressString where another address is wanted, first.
+        /// </summary>
         public NetworkYelling()
         {
+            try
+            {
+                m_ipaddress = IPAddress.Parse(m_ipAddressString);
+                m_port = m_portBase + m_appCode;
+                m_endpoint = new IPEndPoint(m_ipaddress, m_port);
+                m_udpclient = new UdpClient();
+                m_timerYell = new System.Timers.Timer(m_yellInterval);
+                m_timerYell.Elapsed += YellEvent;
+                m_timerYell.Start();
+                Send();
+            }
+            catch (Exception)
+            {
+                Failed = true;
+            }
         }
 
         //raised when the yell interval expires
