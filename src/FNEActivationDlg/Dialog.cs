@@ -69,7 +69,7 @@ namespace FNEActivationDlg
 
 		private int m_numActivatedFeatures;
 
-		private string labelFeatureName;
+		private string m_featureName;
 
 		private string m_SKUName;
 
@@ -389,9 +389,9 @@ namespace FNEActivationDlg
 			this.textBoxCompany.Text = Module1.GetString(uinfo.Organization);
 			this.textBoxEmail.Text = Module1.GetString(uinfo.Email);
 			this.textBoxActivationCode.Text = Module1.GetString(uinfo.ActivationCode);
-			this.labelFeatureName = Module1.GetString(this.m_pinfo->FeatureName);
+			this.m_featureName = Module1.GetString(this.m_pinfo->FeatureName);
 			this.m_SKUName = Module1.GetString(this.m_pinfo->SKUName);
-			this.labelFeature.Text = this.labelFeatureName;
+			this.labelFeature.Text = this.m_featureName;
 			this.textBoxHostId.Text = NetworkYelling.Receive.GetMyMachineID().ToString();
 			this.OnAnyUpdate();
 		}
@@ -440,15 +440,15 @@ namespace FNEActivationDlg
 					"Email=" + this.textBoxEmail.Text,
 					"ActivationCode=" + this.textBoxActivationCode.Text,
 					"HostID=" + this.textBoxHostId.Text,
-					"Feature=" + this.labelFeatureName,
+					"Feature=" + this.m_featureName,
 					"Version=" + GlobalConstants.FileVersionForDisplay
 				});
 				MessageBox.Show(this, "Your request to " + kind + " was saved to:\n" + path + "\nUpload this file to complete it.", this.Text);
 				return;
 			}
-			LicenseServer.Response response = LicenseServer.Client.Send(kind, this.textBoxActivationCode.Text, this.textBoxHostId.Text, this.labelFeatureName, this.textBoxName.Text, this.textBoxCompany.Text, this.textBoxEmail.Text);
+			LicenseServer.Response response = LicenseServer.Client.Send(kind, this.textBoxActivationCode.Text, this.textBoxHostId.Text, this.m_featureName, this.textBoxName.Text, this.textBoxCompany.Text, this.textBoxEmail.Text);
 			string outcome = response.Accepted ? "succeeded" : "refused: " + response.Reason;
-			File.AppendAllText(Module1.DataFile(ActivationLogFileName), DateTime.Now.ToString("s") + " " + kind + " " + this.labelFeatureName + " " + outcome + Environment.NewLine);
+			File.AppendAllText(Module1.DataFile(ActivationLogFileName), DateTime.Now.ToString("s") + " " + kind + " " + this.m_featureName + " " + outcome + Environment.NewLine);
 			if (!response.Accepted)
 			{
 				this.m_return = ActivationReturnValue.Failed;
@@ -456,7 +456,7 @@ namespace FNEActivationDlg
 				return;
 			}
 			this.m_return = activate ? ActivationReturnValue.Activated : ActivationReturnValue.Deactivated;
-			this.m_activatedFeature = this.labelFeatureName;
+			this.m_activatedFeature = this.m_featureName;
 			this.m_actcode = this.textBoxActivationCode.Text;
 			this.m_numActivatedLicenses = response.NumLicenses;
 			this.m_numActivatedFeatures = response.NumFeatures;
@@ -471,7 +471,7 @@ namespace FNEActivationDlg
 
 		private void buttonLicenseDetails_Click(object sender, EventArgs e)
 		{
-			MessageBox.Show(this, "Feature: " + this.labelFeatureName + "\nSKU: " + this.m_SKUName + "\nVersion: " + GlobalConstants.FileVersionForDisplay + "\n" + GlobalConstants.OfficeCopyright + "\nHost ID: " + this.textBoxHostId.Text + "\nActivated licenses: " + this.m_numActivatedLicenses + "\nActivated features: " + this.m_numActivatedFeatures, "License Details");
+			MessageBox.Show(this, "Feature: " + this.m_featureName + "\nSKU: " + this.m_SKUName + "\nVersion: " + GlobalConstants.FileVersionForDisplay + "\n" + GlobalConstants.OfficeCopyright + "\nHost ID: " + this.textBoxHostId.Text + "\nActivated licenses: " + this.m_numActivatedLicenses + "\nActivated features: " + this.m_numActivatedFeatures, "License Details");
 		}
 
 		private void buttonLog_Click(object sender, EventArgs e)

@@ -38,7 +38,7 @@ namespace LibActivate
       // the finally block disposes the partly built form so it is not left half constructed.
       try
       {
-      	ConnectLicenseSystemChanged();
+        ConnectLicenseSystemChanged();
         InitializeComponent();
         InitializeRadioButtons();
         UpdateContinueButton();
@@ -53,15 +53,15 @@ namespace LibActivate
     }
 
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-      // On explicit disposal, lpg runs first. base.Dispose sits in a finally block so the form is
-      // still released if lpg throws.
-      if (A_0)
+      // On explicit disposal, ReleaseResources runs first. base.Dispose sits in a finally block so
+      // the form is still released if ReleaseResources throws.
+      if (disposing)
       {
         try
         {
-          lpg();
+          ReleaseResources();
         }
         finally
         {
@@ -91,7 +91,7 @@ namespace LibActivate
     }
 
     // Releases what the constructor took; Dispose may run it more than once.
-    private unsafe void lpg()
+    private unsafe void ReleaseResources()
     {
       if (this.licenseSystemChangeConnection != null)
       {

@@ -23,10 +23,10 @@ namespace NetworkYelling
         public string MachineIDString;
         public ValueType When;
 
-        public Hit(string machineName, string machineIDStrong, ValueType when)
+        public Hit(string machineName, string machineIDString, ValueType when)
         {
             MachineName = machineName;
-            MachineIDString = machineIDStrong;
+            MachineIDString = machineIDString;
             When = when;
         }
     }
