@@ -143,8 +143,7 @@ namespace FNEActivationDlg
 			this.groupBoxTroubleshooting.SuspendLayout();
 			base.SuspendLayout();
 			this.labelTitle.AutoSize = true;
-			Font font = new Font("Microsoft Sans Serif", 9f, FontStyle.Bold, GraphicsUnit.Point, 0);
-			this.labelTitle.Font = font;
+			this.labelTitle.Font = new Font("Microsoft Sans Serif", 9f, FontStyle.Bold, GraphicsUnit.Point, 0);
 			this.labelTitle.Location = new Point(20, 9);
 			this.labelTitle.Name = "labelTitle";
 			this.labelTitle.Size = new Size(287, 15);
@@ -194,8 +193,7 @@ namespace FNEActivationDlg
 			this.textBoxEmail.TextChanged += new EventHandler(this.textBoxEmail_TextChanged);
 			this.textBoxHostId.BackColor = SystemColors.InactiveBorder;
 			this.textBoxHostId.BorderStyle = BorderStyle.None;
-			Font font2 = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
-			this.textBoxHostId.Font = font2;
+			this.textBoxHostId.Font = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
 			this.textBoxHostId.Location = new Point(85, 55);
 			this.textBoxHostId.Name = "textBoxHostId";
 			this.textBoxHostId.Size = new Size(177, 11);
@@ -213,14 +211,13 @@ namespace FNEActivationDlg
 			this.labelFeature.TabIndex = 0;
 			this.labelFeature.Text = "ChemOffice Professional";
 			this.labelActivationCodeMask.AutoSize = true;
-			font = new Font("Courier New", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
-			this.labelActivationCodeMask.Font = font;
+			this.labelActivationCodeMask.Font = new Font("Courier New", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
 			this.labelActivationCodeMask.Location = new Point(118, 131);
 			this.labelActivationCodeMask.Name = "labelActivationCodeMask";
 			this.labelActivationCodeMask.Size = new Size(140, 14);
 			this.labelActivationCodeMask.TabIndex = 0;
 			this.labelActivationCodeMask.Text = "XXXX-XXXX-XXXX-XXXX";
-			this.buttonHelp.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
+			this.buttonHelp.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
 			this.buttonHelp.Location = new Point(20, 324);
 			this.buttonHelp.Name = "buttonHelp";
 			this.buttonHelp.Size = new Size(50, 23);
@@ -228,7 +225,7 @@ namespace FNEActivationDlg
 			this.buttonHelp.Text = "Help";
 			this.buttonHelp.UseVisualStyleBackColor = true;
 			this.buttonHelp.Click += new EventHandler(this.buttonHelp_Click);
-			this.buttonActivate.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
+			this.buttonActivate.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.buttonActivate.Location = new Point(264, 324);
 			this.buttonActivate.Name = "buttonActivate";
 			this.buttonActivate.Size = new Size(80, 23);
@@ -236,7 +233,7 @@ namespace FNEActivationDlg
 			this.buttonActivate.Text = "Activate";
 			this.buttonActivate.UseVisualStyleBackColor = true;
 			this.buttonActivate.Click += new EventHandler(this.buttonActivate_Click);
-			this.buttonDeactivate.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
+			this.buttonDeactivate.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.buttonDeactivate.Location = new Point(178, 324);
 			this.buttonDeactivate.Name = "buttonDeactivate";
 			this.buttonDeactivate.Size = new Size(80, 23);
@@ -244,7 +241,7 @@ namespace FNEActivationDlg
 			this.buttonDeactivate.Text = "Deactivate";
 			this.buttonDeactivate.UseVisualStyleBackColor = true;
 			this.buttonDeactivate.Click += new EventHandler(this.buttonDeactivate_Click);
-			this.buttonQuit.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
+			this.buttonQuit.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 			this.buttonQuit.DialogResult = DialogResult.OK;
 			this.buttonQuit.Location = new Point(350, 324);
 			this.buttonQuit.Name = "buttonQuit";
@@ -274,8 +271,7 @@ namespace FNEActivationDlg
 			this.radioButtonUpload.CheckedChanged += new EventHandler(this.radioButtonUpload_CheckedChanged);
 			this.textBoxForHelp.BackColor = SystemColors.ButtonFace;
 			this.textBoxForHelp.BorderStyle = BorderStyle.None;
-			Font font3 = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
-			this.textBoxForHelp.Font = font3;
+			this.textBoxForHelp.Font = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
 			this.textBoxForHelp.Location = new Point(10, 15);
 			this.textBoxForHelp.Name = "textBoxForHelp";
 			this.textBoxForHelp.Size = new Size(93, 11);
@@ -284,8 +280,7 @@ namespace FNEActivationDlg
 			this.textBoxForHelp.Text = "For help, contact us at";
 			this.textBoxForHelp.WordWrap = false;
 			this.linkLabelPE.AutoSize = true;
-			Font font4 = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
-			this.linkLabelPE.Font = font4;
+			this.linkLabelPE.Font = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
 			this.linkLabelPE.ImageAlign = ContentAlignment.MiddleLeft;
 			this.linkLabelPE.Location = new Point(108, 14);
 			this.linkLabelPE.Name = "linkLabelPE";
@@ -296,8 +291,7 @@ namespace FNEActivationDlg
 			this.linkLabelPE.TextAlign = ContentAlignment.MiddleLeft;
 			this.linkLabelPE.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linkLabelPE_LinkClicked);
 			this.labelHostId.AutoSize = true;
-			Font font5 = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
-			this.labelHostId.Font = font5;
+			this.labelHostId.Font = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
 			this.labelHostId.Location = new Point(10, 54);
 			this.labelHostId.Name = "labelHostId";
 			this.labelHostId.Size = new Size(67, 12);
@@ -323,16 +317,14 @@ namespace FNEActivationDlg
 			this.groupBoxTroubleshooting.Controls.Add(this.buttonLicenseDetails);
 			this.groupBoxTroubleshooting.Controls.Add(this.labelHostId);
 			this.groupBoxTroubleshooting.Controls.Add(this.textBoxHostId);
-			Font font6 = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
-			this.groupBoxTroubleshooting.Font = font6;
+			this.groupBoxTroubleshooting.Font = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
 			this.groupBoxTroubleshooting.Location = new Point(21, 205);
 			this.groupBoxTroubleshooting.Name = "groupBoxTroubleshooting";
 			this.groupBoxTroubleshooting.Size = new Size(379, 112);
 			this.groupBoxTroubleshooting.TabIndex = 0;
 			this.groupBoxTroubleshooting.TabStop = false;
 			this.groupBoxTroubleshooting.Text = "Troubleshooting";
-			SizeF autoScaleDimensions = new SizeF(6f, 13f);
-			this.AutoScaleDimensions = autoScaleDimensions;
+			this.AutoScaleDimensions = new SizeF(6f, 13f);
 			this.AutoScaleMode = AutoScaleMode.Font;
 			base.ClientSize = new Size(414, 356);
 			base.Controls.Add(this.groupBoxTroubleshooting);
@@ -371,11 +363,8 @@ namespace FNEActivationDlg
 
 		protected override void OnLoad(EventArgs e)
 		{
-			string text = this.Text;
-			string newValue = "Fenravio";
-			string oldValue = "OfficeCompanyName";
 			// Runs before base.OnLoad, so Load handlers already see the final title.
-			this.Text = text.Replace(oldValue, newValue);
+			this.Text = this.Text.Replace("OfficeCompanyName", "Fenravio");
 			base.OnLoad(e);
 		}
 

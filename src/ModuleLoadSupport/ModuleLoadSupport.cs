@@ -92,14 +92,7 @@ namespace ModuleLoadSupport
 			// reference error.
 			string inner = InnerException != null ? InnerException.ToString() : string.Empty;
 			string nested = NestedException != null ? NestedException.ToString() : string.Empty;
-			object[] args = new object[]
-			{
-				GetType(),
-				Message ?? string.Empty,
-				inner ?? string.Empty,
-				nested ?? string.Empty
-			};
-			return string.Format(formatString, args);
+			return string.Format(formatString, GetType(), Message ?? string.Empty, inner, nested);
 		}
 
 		[System.Security.SecurityCritical]

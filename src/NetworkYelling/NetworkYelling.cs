@@ -47,25 +47,17 @@ namespace NetworkYelling
             // Builds the ID from the bytes of the first interface whose status is Up, taken in the
             // order the list is returned. If no interface is Up, or that interface's address has
             // no bytes, the result is 0.
-            int i;
             int shex = 0;
-            byte[] macBytes;
-            System.Net.NetworkInformation.NetworkInterface ha;
-            System.Net.NetworkInformation.NetworkInterface[] niA = null;
-            ha = null;
-            System.Net.NetworkInformation.PhysicalAddress phys = null;
-            macBytes = null;
-            niA = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
+            System.Net.NetworkInformation.NetworkInterface[] niA = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
 
             //find a network interface whose state is Up
             for (int j = 0; j < niA.Length; j++)
             {
-                ha = niA[j];
+                System.Net.NetworkInformation.NetworkInterface ha = niA[j];
                 if (ha.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up)
                 {
-                    phys = ha.GetPhysicalAddress();
-                    macBytes = phys.GetAddressBytes();
-                    for (i = 0; i < macBytes.Length; i++)
+                    byte[] macBytes = ha.GetPhysicalAddress().GetAddressBytes();
+                    for (int i = 0; i < macBytes.Length; i++)
                     {
                         // Each byte is weighted by 256 to the power (i mod 4), so bytes 4 and 5 of
                         // a six-byte address fold back onto the two lowest positions. For example,
@@ -137,35 +129,26 @@ namespace NetworkYelling
 
         public static string GetMyMachineName()
         {
-            string q;
-            q = System.Environment.MachineName;
-            return q;
+            return System.Environment.MachineName;
         }
 
         public static string GetMyName()
         {
-            string q;
-            q = System.Environment.UserName;
-            return q;
+            return System.Environment.UserName;
         }
 
         public static void Send()
         {
-            byte[] buf;
-            string messageText;
-            string machineName = null;
-            messageText = null;
-            buf = null;
-            machineName = System.Environment.MachineName;
+            string machineName = System.Environment.MachineName;
             // The same serial value is written under both the serial and fullSerial keys, and
             // every field ends with a semicolon. The machine ID is recomputed from the network
             // interfaces on each send.
-            messageText = "NetworkYelling:serial=" + m_serialnumber + "; machineName=" + machineName +
+            string messageText = "NetworkYelling:serial=" + m_serialnumber + "; machineName=" + machineName +
                 "; machineID=" + Receive.GetMyMachineID() + "; fullSerial=" + m_serialnumber +
                 "; userName=" + System.Environment.UserName + ";";
             // ASCII encoding turns any character outside 7-bit ASCII in the machine or user name
             // into '?'.
-            buf = System.Text.Encoding.ASCII.GetBytes(messageText);
+            byte[] buf = System.Text.Encoding.ASCII.GetBytes(messageText);
             m_udpclient.Send(buf, buf.Length, m_endpoint);
         }
     }
